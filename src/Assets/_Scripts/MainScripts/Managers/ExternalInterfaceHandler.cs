@@ -77,7 +77,7 @@ public enum eADS_STATE
     LevelFailed,
 }
 
-public class ExternalInterfaceHandler : MonoBehaviour
+public class ExternalInterfaceHandler : MonoBehaviour, IStoreListener
 {
     public delegate void ExternalInterfaceCallBack(eBUTTON_CALL_STATE _btnState, string _status);
 
@@ -86,6 +86,7 @@ public class ExternalInterfaceHandler : MonoBehaviour
 
     eBUTTON_CALL_STATE mButtonState;
     string _status = string.Empty;
+    IStoreController mStoreController;
     private static ExternalInterfaceHandler mInstance = null;
     public static ExternalInterfaceHandler Instance
     {
@@ -147,6 +148,16 @@ public class ExternalInterfaceHandler : MonoBehaviour
                                      "com.example.megapack",
                                      "com.example.ultrapack"
     };
+
+    void Awake()
+    {
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        for (int i = 0; i < _InappIds.Length; i++)
+        {
+            builder.AddProduct(_InappIds[i], i < 4 ? ProductType.NonConsumable : ProductType.Consumable);
+        }
+        UnityPurchasing.Initialize(this, builder);
+    }
 
 
     public void OnExternalCallFromGame(eBUTTON_CALL_STATE _touchState, string _dataToPass = "", ExternalInterfaceCallBack onCallBack = null, eACHIEVEMENTS_STATE _achievementId = eACHIEVEMENTS_STATE.None, eADS_STATE mAdsState = eADS_STATE.None)
@@ -224,7 +235,8 @@ public class ExternalInterfaceHandler : MonoBehaviour
             case eBUTTON_CALL_STATE.SubmitScore:
 
                 int score = 0;
-                print("Score To Submit  : " + int.TryParse(_dataToPass, out score));
+                int.TryParse(_dataToPass, out score);
+                print("Score To Submit  : " + score);
 
                 break;
             case eBUTTON_CALL_STATE.SubmitAchievement:
@@ -408,8 +420,27 @@ public class ExternalInterfaceHandler : MonoBehaviour
     }
     void OnInAppClick(string _InAppID)
     {
-
-
+        if (mStoreController != null)
+        {
+            mStoreController.InitiatePurchase(_InappIds[int.Parse(_InAppID)]);
+        }
+    }
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        mStoreController = controller;
+    }
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        print("Store initialization failed : " + error);
+    }
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
+    {
+        OnReturn();
+        return PurchaseProcessingResult.Complete;
+    }
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
+    {
+        print("Purchase failed : " + product.definition.id + " " + reason);
     }
     public void OnReturn()
     {
@@ -424,6 +455,10 @@ public class ExternalInterfaceHandler : MonoBehaviour
     public string getStringForBuyButtons(int buttonId)
     {
         string prices = "";
+        if (mStoreController != null)
+        {
+            prices = mStoreController.products.WithID(_InappIds[buttonId]).metadata.localizedPriceString;
+        }
         return prices;
     }
 }
