@@ -418,11 +418,11 @@ public class ExternalInterfaceHandler : MonoBehaviour, IStoreListener
             print("Submit achievemetn call ");
         }
     }
-    void OnInAppClick(string _InAppID)
+    void OnInAppClick(string _InAppIndex)
     {
         if (mStoreController != null)
         {
-            mStoreController.InitiatePurchase(_InappIds[int.Parse(_InAppID)]);
+            mStoreController.InitiatePurchase(_InappIds[int.Parse(_InAppIndex)]);
         }
     }
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
@@ -454,11 +454,11 @@ public class ExternalInterfaceHandler : MonoBehaviour, IStoreListener
     }
     public string getStringForBuyButtons(int buttonId)
     {
-        string prices = "";
+        string price = "";
         if (mStoreController != null)
         {
-            prices = mStoreController.products.WithID(_InappIds[buttonId]).metadata.localizedPriceString;
+            price = mStoreController.products.WithID(_InappIds[buttonId]).metadata.localizedPriceString;
         }
-        return prices;
+        return price;
     }
 }
