@@ -64,7 +64,7 @@ namespace UnityEngine
 
         public static implicit operator bool(Object exists)
         {
-            return (object)exists != null;
+            return exists != null;
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -93,9 +93,9 @@ namespace UnityEngine
             T component = Activator.CreateInstance<T>();
             component.gameObject = this;
             components.Add(component);
-            if (component is MonoBehaviour)
+            if (component is MonoBehaviour behaviour)
             {
-                EngineLoop.waking.Add((MonoBehaviour)(object)component);
+                EngineLoop.waking.Add(behaviour);
             }
             return component;
         }

@@ -126,14 +126,13 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(string productId)
             {
-                Product product = products.WithID(productId);
                 if (StandardPurchasingModule.pays)
                 {
                     listener.ProcessPurchase(new PurchaseEventArgs());
                 }
                 else
                 {
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                    listener.OnPurchaseFailed(products.WithID(productId), PurchaseFailureReason.PaymentDeclined);
                 }
             }
         }
